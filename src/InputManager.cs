@@ -22,7 +22,7 @@ public class InputManager : MonoBehaviour {
             int index = (int)CurrentInputType;
             // Indices 3 and 4 are stored only by the option handler below; when the group has
             // fewer buttons they fall back to buttons 0 and 1.
-            if (index > controlTypeRadioGroup.Count) {
+            if (index >= controlTypeRadioGroup.Count) {
                 if (index == 3) {
                     index = 0;
                 }

@@ -1,0 +1,3 @@
+public enum GameState {
+    NDF, COUNTDOWN, STARTED, FINISHED
+}

@@ -1,0 +1,1 @@
+public delegate void QuestPartDelegate(int questId, int partId);
