@@ -42,7 +42,7 @@ public static class Program {
                 Input.SetKey(key, true);
                 Engine.Step(w[0] == "hold" ? Number(w[2]) : 0);
                 Input.SetKey(key, false);
-                Engine.Frame();
+                Engine.Step(2 * Time.fixedDeltaTime);
                 break;
             case "click":
                 if (!Scenes.Click(w[1])) Console.WriteLine("no button " + w[1] + " to click");

@@ -89,6 +89,7 @@ public static class Scenes {
         GameObject door = Obj("DriverDoor", car.transform, -1.2f, 0.9f, 0.5f);
         Box(door, 0.3f, 1.2f, 1.6f);
         InteractiveTransform hinge = door.AddComponent<InteractiveTransform>();
+        hinge.targetPosition = door.transform.localPosition;
         hinge.targetRotation = new Vector3(0, -70, 0);
         hinge.interactInDefault.AddListener(behaviour.OnDriverDoorOpen);
         hinge.interactInTarget.AddListener(behaviour.OnDriverDoorClose);

@@ -102,7 +102,7 @@ namespace UnityEngine {
                     if (!m.awoken && !m.destroyed) Wake(m);
         }
 
-        static void Wake(MonoBehaviour m) {
+        internal static void Wake(MonoBehaviour m) {
             m.awoken = true;
             Send(m, "Awake");
             if (m.enabled && !m.destroyed) Send(m, "OnEnable");

@@ -62,9 +62,7 @@ namespace UnityEngine {
 
     public enum LightType { Spot, Directional, Point, Area }
 
-    public class Light : Behaviour {
-        public LightType type = LightType.Point;
-    }
+    public class Light : Behaviour { }
 
     public class AudioClip : Object {
         public float length;

@@ -14,9 +14,6 @@ namespace UnityEngine {
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
         public static bool operator ==(Object a, Object b) { return (!a && !b) || (a && ReferenceEquals(a, b)); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && !this; }
-        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, true); }
 
@@ -96,7 +93,7 @@ namespace UnityEngine {
             c.gameObject = this;
             components.Add(c);
             Engine.FillSerialized(c);
-            if (Engine.building == 0) Engine.WakeAll();
+            if (Engine.building == 0 && c is MonoBehaviour m && activeInHierarchy) Engine.Wake(m);
             return c;
         }
 
