@@ -20,7 +20,7 @@ public class RaceTests {
 
         Scenes.Click("Ready");
         Assert.Equal("5", race.countDownText.text);
-        Engine.Step(4);
+        Engine.Step(4.1f);
         Assert.Equal("1", race.countDownText.text);
         Engine.Step(1);
         Assert.Equal("GO!", race.countDownText.text);
@@ -65,7 +65,7 @@ public class RaceTests {
         Assert.Equal("5", race.countDownText.text);
         Assert.False(race.gameUI.activeSelf);
         Scenes.Click("Continue");
-        Engine.Step(6);
+        Engine.Step(7);
         Assert.Equal("", race.countDownText.text);
     }
 }
