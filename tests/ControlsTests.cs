@@ -90,18 +90,24 @@ public class ControlsTests {
     }
 
     [Fact]
-    public void TheWheelTurnsWhileDraggedAndSpringsBack() {
+    public void WheelModeSteersWhileTheWheelIsDraggedAndLetsGo() {
         Engine.Reset();
-        SteeringWheel wheel = new GameObject("Wheel", typeof(RectTransform)).AddComponent<SteeringWheel>();
-        wheel.transform.position = new Vector3(200, 200, 0);
+        EVP.VehicleController car = null;
+        Engine.Build(() => {
+            car = new GameObject("Car").AddComponent<EVP.VehicleController>();
+            VehicleMobileInput input = new GameObject("Mobile").AddComponent<VehicleMobileInput>();
+            input.inputTupe = InputType.VISUAL_WHEEL_LEFT;
+            input.wheelInput.wheel = new GameObject("Wheel", typeof(RectTransform)).AddComponent<SteeringWheel>();
+            input.wheelInput.wheel.transform.position = new Vector3(200, 200, 0);
+        });
         Input.mousePosition = new Vector3(200, 280, 0);
         Input.SetMouseButton(0, true);
         Engine.Frame();
         Input.mousePosition = new Vector3(280, 200, 0);
-        Engine.Frame();
-        Assert.Equal(0.5f, wheel.GetInput(), 3);
+        Engine.Step(0.04f);
+        Assert.Equal(0.5f, car.steerInput, 3);
         Input.SetMouseButton(0, false);
-        Engine.Frame();
-        Assert.Equal(0, wheel.GetInput());
+        Engine.Step(0.04f);
+        Assert.Equal(0, car.steerInput);
     }
 }

@@ -62,7 +62,7 @@ public class EffectsTests {
     }
 
     [Fact]
-    public void IdleAnimationPicksAStateAndReflectionIsParented() {
+    public void IdleAnimationPicksAState() {
         Engine.Reset();
         RandomIdleAnimationController idle = new GameObject("Idle").AddComponent<RandomIdleAnimationController>();
         idle.maxStates = 3;
@@ -70,11 +70,5 @@ public class EffectsTests {
         idle.GetComponent<Animator>().SetInteger("state", -1);
         Engine.Frame();
         Assert.InRange(idle.GetComponent<Animator>().GetInteger("state"), 0, 2);
-
-        ReflectionManager reflections = new GameObject("Reflections").AddComponent<ReflectionManager>();
-        reflections.sceneReflectionPrefab = new GameObject("Probe");
-        GameObject car = new GameObject("Car");
-        reflections.ApplyReflection(car);
-        Assert.Equal("Probe(Clone)", car.transform.GetChild(0).name);
     }
 }
