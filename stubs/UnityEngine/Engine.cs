@@ -125,16 +125,14 @@ namespace UnityEngine {
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays) {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            building++;
-            try {
+            Build(() => {
                 GameObject copy = CopyTree(source, map);
                 foreach (var pair in map.ToList()) {
                     if (pair.Key is Behaviour b) ((Behaviour)pair.Value).enabled = b.enabled;
                     if (!(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
                 }
                 copy.transform.SetParent(parent, worldPositionStays);
-            } finally { building--; }
-            if (building == 0) WakeAll();
+            });
             return (Object)map[original];
         }
 
