@@ -170,9 +170,10 @@ public class GameController : MonoBehaviour {
 			prefab = allCars [Random.Range (0, allCars.Length)];			
 			break;
 		case AIRandomType.EXCLUDE_PLAYER_CAR:
-			// Retries until an index differs from the player's car; with a single car in the list
-			// this never ends.
-			while (true) {
+			// Retries until an index differs from the player's car; a single car in the list is the
+			// only choice.
+			prefab = allCars [carIndex];
+			while (allCars.Length > 1) {
 				var index = Random.Range (0, allCars.Length);
 				if (index != carIndex) {
 					prefab = allCars [index];
@@ -239,7 +240,7 @@ public class GameController : MonoBehaviour {
 
 			raceTimer += Time.deltaTime;
 			// Minutes and seconds, e.g. 83.5 s shows "01:23.500".
-			raceTimerText.text = string.Format("{0:00}:{1:0.000}", (int)(raceTimer / 60), raceTimer % 60);
+			raceTimerText.text = string.Format("{0:00}:{1:00.000}", (int)(raceTimer / 60), raceTimer % 60);
 		}
 		else if (gameState == GameState.NDF) {
 			raceTimerText.text = string.Empty;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using EVP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,6 +25,7 @@ public class RaceTests {
         Assert.Equal("1", race.countDownText.text);
         Engine.Step(1);
         Assert.Equal("GO!", race.countDownText.text);
+        Assert.Matches(@"^00:\d\d\.\d{3}$", race.raceTimerText.text);
         Play.Hold(KeyCode.W, 9);
         Assert.True(race.winUI.activeSelf);
         Assert.False(race.looseUI.activeSelf);
@@ -47,10 +49,11 @@ public class RaceTests {
     }
 
     [Fact]
-    public void AStoredColourOutOfRangeResetsToTheFirst() {
+    public void AStoredColourOutOfRangeResetsToTheFirstAndOneCarCanRaceItself() {
         GameController race = Play.Race();
         PlayerInfo.SetCarColorIndex(0, 7);
-        Engine.Frame();
+        race.randomType = AIRandomType.EXCLUDE_PLAYER_CAR;
+        Assert.True(Task.Run(Engine.Frame).Wait(5000));
         Assert.Equal(0, PlayerInfo.CurrentCarColorIndex);
         Assert.Equal(Color.red, race.carsInLevel[2].GetComponent<CarPainter>().bodyRenderers[0].material.color);
     }
