@@ -67,10 +67,10 @@ public class GameController3 : MonoBehaviour {
 		GameObject spawnedCar = (GameObject)Instantiate (prefab, spawnPosition, spawnRotation);
 
 		guiCtrl = GetComponent<GuiController3> ();		
+		inputManager = GetComponent<InputManager3>();
 		// Must run before the mission loop below, which reads the car set here.
 		SetPlayerCar (spawnedCar);		
 
-		inputManager = GetComponent<InputManager3>();
 
 		var missions = FindObjectsOfType<Mission>();
 		foreach (var m in missions) {
@@ -376,6 +376,7 @@ public class GameController3 : MonoBehaviour {
 	public void WatchRewardVideo(int cost) {
 		// Stored until the reward callback arrives; paid in OnPlayerWatchedVideo.
 		tempCost = cost;
+		tempRefuelValue = -1;
 		if (AdsManager.Instance) {
 			if (!AdsManager.Instance.ShowAdsReward()) {
 				StartCoroutine (CheckInternetConnection());
@@ -385,6 +386,7 @@ public class GameController3 : MonoBehaviour {
 
 	public void WatchVideoAndRefuel(int value) {		
 		tempRefuelValue = value;			
+		tempCost = -1;
 		if (AdsManager.Instance) {
 			if (!AdsManager.Instance.ShowAdsReward()) {
 				StartCoroutine (CheckInternetConnection());

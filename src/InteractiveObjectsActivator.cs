@@ -20,13 +20,20 @@ public class InteractiveObjectsActivator : MonoBehaviour
 
     private void OnEnable()
     {
-        // Subscribing happens only if the detector already exists when this enables, and nothing
-        // here unsubscribes.
+        // Subscribing happens only if the detector already exists when this enables.
         if (OG.GestureDetector.Instance)
         {
             OG.GestureDetector.Instance.onMouseEvent += OG_GestureDetector_Instance_onMouseEvent;
         }
         camera = GetComponent<Camera>();
+    }
+
+    private void OnDisable()
+    {
+        if (OG.GestureDetector.Instance)
+        {
+            OG.GestureDetector.Instance.onMouseEvent -= OG_GestureDetector_Instance_onMouseEvent;
+        }
     }
 
     /// <summary>
@@ -55,7 +62,7 @@ public class InteractiveObjectsActivator : MonoBehaviour
         }
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         // Touches are polled too, so one tap may trigger an object both here and through the
         // gesture event.

@@ -40,7 +40,7 @@ public class FreeRoamTests {
         Assert.Equal(0, car.eulerAngles.z);
 
         gc.SetManualTransmission(true);
-        gc.UpdatePlayerInput();
+        car = (gc = Play.Load<GameController3>("LEVEL_1")).GetPlayerCar();
         Play.Hold(KeyCode.S, 1);
         Assert.Equal(0, car.GetComponent<VehicleController>().speed);
         gc.SetManualTransmission(false);
@@ -73,6 +73,10 @@ public class FreeRoamTests {
         Assert.True(gc.GetPlayerCar().GetComponent<VehicleStandardInput>().enabled);
         Assert.False(first.GetComponent<Gasoline>().enabled);
         Assert.False(gc.fpsPlayer.activeSelf);
+        int taps = 0;
+        Play.Child(first, "DriverDoor").GetComponent<InteractiveObject>().interaction.AddListener(() => taps++);
+        Play.Mouse(512, 383);
+        Assert.Equal(1, taps);
     }
 
     [Fact]
