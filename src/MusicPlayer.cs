@@ -36,7 +36,7 @@ public class MusicPlayer : MonoBehaviour
 
 	private void OnEnable ()
 	{
-		if (source.clip) {
+		if (source.clip && index >= 0) {
 			source.Play ();
 			// Resumes the current clip from its start, then moves on after its full length.
 			StartCoroutine (PlayNext (playlist [index].length));

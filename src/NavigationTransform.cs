@@ -40,7 +40,7 @@ public class NavigationTransform : MonoBehaviour {
 	void FixedUpdate() {
 		if (target) {
 			direction = target.position - selfTransform.position;
-			euler = selfTransform.eulerAngles - direction;
+			euler = selfTransform.eulerAngles - Vector3.up * Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg;
 			euler.z = euler.y;
 			euler.x = euler.y = 0;
 
@@ -48,7 +48,7 @@ public class NavigationTransform : MonoBehaviour {
 
 			Debug.DrawRay(selfTransform.position, direction, Color.blue);
 			Debug.DrawRay(selfTransform.position, selfTransform.forward * 10f, Color.blue);
-			Debug.Log((selfTransform.eulerAngles - direction));
+			Debug.Log(euler);
 		}
 	}
 }

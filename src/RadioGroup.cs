@@ -4,14 +4,14 @@ using UnityEngine.Events;
 
 public class RadioGroup : MonoBehaviour {
     /// <summary>
-    /// Added at runtime to each child in Awake; the image lookup happens in Start, so a SetColor
-    /// before then changes nothing.
+    /// Added at runtime to each child in Awake; the image lookup happens in its own Awake, so the
+    /// group can colour it at once.
     /// </summary>
     public class RadioButton : MonoBehaviour {
         private Button button;
         private Image image;
 
-        private void Start() {
+        private void Awake() {
             button = GetComponent<Button>();
             image = GetComponent<Image>();
         }

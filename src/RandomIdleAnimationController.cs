@@ -10,14 +10,13 @@ public class RandomIdleAnimationController : MonoBehaviour {
     public float duration = 5;
     public int maxStates = 1;
 
-    void Start () {
+    void OnEnable () {
         animator = GetComponent<Animator>();
         StartCoroutine(ChangeState());
 	}
 
     void OnDisable() {
-        // This stops a new enumerator, not the running one, so state changes go on while disabled.
-        StopCoroutine(ChangeState());
+        StopAllCoroutines();
     }
 
     private System.Collections.IEnumerator ChangeState() {

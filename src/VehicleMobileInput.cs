@@ -36,8 +36,8 @@ public class VehicleMobileInput : MonoBehaviour {
             float acceleration = Input.acceleration.x * accelerationFactor;
             if (mainCamera != null) {
                 Vector3 euler = mainCamera.transform.rotation.eulerAngles;
-                // Only the local copy of the angles changes, so the camera itself is not rotated.
                 euler.z = (-acceleration * maxCameraRotation);
+                mainCamera.transform.rotation = Quaternion.Euler(euler);
             }
 
             return acceleration;

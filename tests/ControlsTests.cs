@@ -26,6 +26,7 @@ public class ControlsTests {
         Engine.Reset();
         RadioGroup group = ThreeButtonGroup(out InputManager manager, out int selected);
         Assert.Equal(2, selected);
+        Assert.Equal(Color.grey, group.transform.GetChild(0).GetComponent<Image>().color);
         group.onSelectedItemChanged += manager.OnInputTypeChanged;
         group.transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
         Assert.Equal(InputType.VISUAL_WHEEL_RIGHT, InputManager.CurrentInputType);

@@ -10,6 +10,7 @@ public class EffectsTests {
         Engine.Build(() => {
             music = new GameObject("Music").AddComponent<MusicPlayer>();
             music.playlist = new[] { new AudioClip { name = "A", length = 1 }, new AudioClip { name = "B", length = 1 } };
+            music.GetComponent<AudioSource>().clip = music.playlist[1];
         });
         AudioSource source = music.GetComponent<AudioSource>();
         Engine.Frame();
@@ -56,19 +57,21 @@ public class EffectsTests {
         Assert.False(navigator.navigatorRect.gameObject.activeSelf);
         navigator.transform.eulerAngles = new Vector3(0, 90, 0);
         navigator.Target = new GameObject("Target").transform;
+        navigator.target.position = new Vector3(0, 0, -10);
         Engine.Frame();
         Assert.True(navigator.navigatorRect.gameObject.activeSelf);
-        Assert.Equal(90, navigator.navigatorRect.localEulerAngles.z, 3);
+        Assert.Equal(270, navigator.navigatorRect.localEulerAngles.z, 3);
     }
 
     [Fact]
     public void IdleAnimationPicksAState() {
         Engine.Reset();
-        RandomIdleAnimationController idle = new GameObject("Idle").AddComponent<RandomIdleAnimationController>();
-        idle.maxStates = 3;
-        idle.animatorTag = "state";
-        idle.GetComponent<Animator>().SetInteger("state", -1);
-        Engine.Frame();
+        RandomIdleAnimationController idle = null;
+        Engine.Build(() => {
+            idle = new GameObject("Idle").AddComponent<RandomIdleAnimationController>();
+            idle.maxStates = 3;
+            idle.GetComponent<Animator>().SetInteger("state", -1);
+        });
         Assert.InRange(idle.GetComponent<Animator>().GetInteger("state"), 0, 2);
     }
 }
