@@ -71,7 +71,6 @@ public class GameController3 : MonoBehaviour {
 		// Must run before the mission loop below, which reads the car set here.
 		SetPlayerCar (spawnedCar);		
 
-
 		var missions = FindObjectsOfType<Mission>();
 		foreach (var m in missions) {
 			m.SetPlayer(car);
