@@ -123,9 +123,7 @@ public class GameController : MonoBehaviour {
 				var availableColors = car.GetComponent<AvailableColors>();
 				int colorIndex = Random.Range(0, availableColors.colors.Length);
 				print(colorIndex);
-				AvailableColors.ColorState randomColor;
-				randomColor = availableColors.colors[colorIndex];
-				PaintCar(car, randomColor);
+				PaintCar(car, availableColors.colors[colorIndex]);
 				carsInLevel[i] = car;
 			}
 		}
@@ -293,7 +291,7 @@ public class GameController : MonoBehaviour {
 		isPaused = !isPaused;
 		gameUI.SetActive(!isPaused);
 		guiController.Pause(isPaused);
-		Time.timeScale = isPaused ? 0 : 1;
+		Time.timeScale = isPaused ? Constants.FREEZE_TIME : 1;
 		AudioListener.pause = isPaused;
 	}
 

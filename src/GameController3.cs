@@ -50,11 +50,11 @@ public class GameController3 : MonoBehaviour {
 	float lastResetTime;
 
 	public Gasoline gasoline { get; internal set; }
-	int tempCost = -1;
+	int tempCost = TEMP_UNDEFINED;
 
 	CarBehaviour tempBehaviour;
 
-	int tempRefuelValue = -1;
+	int tempRefuelValue = TEMP_UNDEFINED;
 
 	void Start () {		
 		playerInCar = true;
@@ -63,7 +63,7 @@ public class GameController3 : MonoBehaviour {
 		// otherwise spawnPoint is used.
 		Vector3 spawnPosition = SceneTransaction.Instance.Pop<Vector3>(SPAWN_POSITION_TAG, spawnPoint.position);
 		Quaternion spawnRotation = SceneTransaction.Instance.Pop<Quaternion>(SPAWN_ROTATION_TAG, spawnPoint.rotation);
-		GameObject prefab = OG.OGResources.Cars.GetAll() [PlayerInfo.CurrentCarIndex];
+		GameObject prefab = OGResources.Cars.GetAll() [PlayerInfo.CurrentCarIndex];
 		GameObject spawnedCar = (GameObject)Instantiate (prefab, spawnPosition, spawnRotation);
 
 		guiCtrl = GetComponent<GuiController3> ();		
@@ -153,17 +153,17 @@ public class GameController3 : MonoBehaviour {
 
 	void OnPlayerWatchedVideo() {
 		onRewardVideoWatched.Invoke ();
-		// -1 marks no pending reward; both pending values are cleared after every reward so one
-		// video pays only once.
-		if (tempCost != -1) {
+		// TEMP_UNDEFINED marks no pending reward; both pending values are cleared after every
+		// reward so one video pays only once.
+		if (tempCost != TEMP_UNDEFINED) {
 			money.AddMoney (tempCost);
 		}
 		// Refuel reward is skipped when fuel is disabled in this scene.
-		if (tempRefuelValue != -1 && gasoline != null && gasoline.enabled) {
+		if (tempRefuelValue != TEMP_UNDEFINED && gasoline != null && gasoline.enabled) {
 			gasoline.RefuelBy (tempRefuelValue);
 		}
-		tempRefuelValue = -1;
-		tempCost = -1;
+		tempRefuelValue = TEMP_UNDEFINED;
+		tempCost = TEMP_UNDEFINED;
 	}
 
 	void CarBehaviour_onBehaviourEvent (BehaviourEvent e, CarBehaviour c)
@@ -375,7 +375,7 @@ public class GameController3 : MonoBehaviour {
 	public void WatchRewardVideo(int cost) {
 		// Stored until the reward callback arrives; paid in OnPlayerWatchedVideo.
 		tempCost = cost;
-		tempRefuelValue = -1;
+		tempRefuelValue = TEMP_UNDEFINED;
 		if (AdsManager.Instance) {
 			if (!AdsManager.Instance.ShowAdsReward()) {
 				StartCoroutine (CheckInternetConnection());
@@ -385,7 +385,7 @@ public class GameController3 : MonoBehaviour {
 
 	public void WatchVideoAndRefuel(int value) {		
 		tempRefuelValue = value;			
-		tempCost = -1;
+		tempCost = TEMP_UNDEFINED;
 		if (AdsManager.Instance) {
 			if (!AdsManager.Instance.ShowAdsReward()) {
 				StartCoroutine (CheckInternetConnection());
