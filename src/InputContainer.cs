@@ -11,7 +11,6 @@ public class InputContainer : MonoBehaviour {
     public TypedPrefab[] prefabs = new TypedPrefab[0];
 
     private void OnEnable() {
-        Transform temp = transform;
         InputType type = InputManager.CurrentInputType;
 
         Object target = null;
@@ -34,7 +33,7 @@ public class InputContainer : MonoBehaviour {
         GameObject holder = Instantiate(target) as GameObject;
         // Passing false keeps the prefab's local layout, so UI elements keep their anchors under
         // the parent.
-        holder.transform.SetParent(temp, false);
+        holder.transform.SetParent(transform, false);
 
         // Listeners get the input component of the new copy, which is null if the prefab has none.
         if (onMobileInputCreated != null) {

@@ -10,10 +10,11 @@ public class InputManager : MonoBehaviour {
     public RadioGroup controlTypeRadioGroup;
 
     /// <summary>
-    /// The type is persisted in PlayerPrefs on every set; with nothing stored it reads as 2.
+    /// The type is persisted in PlayerPrefs on every set; with nothing stored it reads as
+    /// ACCELEROMETER.
     /// </summary>
     public static InputType CurrentInputType {
-        get { return (InputType)(PlayerPrefs.GetInt(INPUT_TYPE_TAG, 2)); }
+        get { return (InputType)PlayerPrefs.GetInt(INPUT_TYPE_TAG, (int)InputType.ACCELEROMETER); }
         set { PlayerPrefs.SetInt(INPUT_TYPE_TAG, (int)value); }
     }
 
@@ -23,12 +24,12 @@ public class InputManager : MonoBehaviour {
             // Indices 3 and 4 are stored only by the option handler below; when the group has
             // fewer buttons they fall back to buttons 0 and 1.
             if (index >= controlTypeRadioGroup.Count) {
-                if (index == 3) {
-                    index = 0;
+                if (index == (int)InputType.ARROWS_LEFT) {
+                    index = (int)InputType.ARROWS_RIGHT;
                 }
 
-                if (index == 4) {
-                    index = 1;
+                if (index == (int)InputType.VISUAL_WHEEL_LEFT) {
+                    index = (int)InputType.VISUAL_WHEEL_RIGHT;
                 }
             }
 
@@ -46,25 +47,25 @@ public class InputManager : MonoBehaviour {
         switch (CurrentInputType) {
             case InputType.ARROWS_LEFT:
                 if (type == 1) {
-                    OnInputTypeChanged(0);
+                    OnInputTypeChanged((int)InputType.ARROWS_RIGHT);
                 }
                 break;
 
             case InputType.ARROWS_RIGHT:
                 if (type == 0) {
-                    OnInputTypeChanged(3);
+                    OnInputTypeChanged((int)InputType.ARROWS_LEFT);
                 }
                 break;
 
             case InputType.VISUAL_WHEEL_LEFT:
                 if (type == 1) {
-                    OnInputTypeChanged(1);
+                    OnInputTypeChanged((int)InputType.VISUAL_WHEEL_RIGHT);
                 }
                 break;
 
             case InputType.VISUAL_WHEEL_RIGHT:
                 if (type == 0) {
-                    OnInputTypeChanged(4);
+                    OnInputTypeChanged((int)InputType.VISUAL_WHEEL_LEFT);
                 }
                 break;
         }

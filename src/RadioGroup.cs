@@ -39,15 +39,13 @@ public class RadioGroup : MonoBehaviour {
     }
 
     private void Awake() {
-        Transform temp = gameObject.transform;
+        radioButtons = new RadioButton[transform.childCount];
 
-        radioButtons = new RadioButton[temp.childCount];
-
-        for (int i = 0; i < temp.childCount; i++) {
+        for (int i = 0; i < transform.childCount; i++) {
             // Copy the loop index so each click listener captures its own value, not the final
             // value of i.
             int counter = i;
-            Transform child = temp.GetChild(i);
+            Transform child = transform.GetChild(i);
 
             radioButtons[counter] = child.gameObject.AddComponent<RadioButton>();
 
@@ -59,7 +57,7 @@ public class RadioGroup : MonoBehaviour {
 
         // An out-of-range inspector value, including the default -1, leaves every button
         // uncoloured and raises no event.
-        if ((selectedItem != -1) && (selectedItem >= 0) && (selectedItem < radioButtons.Length)) {
+        if ((selectedItem >= 0) && (selectedItem < radioButtons.Length)) {
             OnSelectedItemChanged(selectedItem);
         }
     }
