@@ -90,10 +90,10 @@ public class InteractiveTransform : MonoBehaviour {
     private IEnumerator UpdateTransform(float step) {
         // Timer runs past the range by one step before stopping, so clamping keeps the pose at an
         // end.
-        float dot = Mathf.Clamp01(timer / transactionDuration);
+        float progress = Mathf.Clamp01(timer / transactionDuration);
 
-        self.localPosition = Vector3.Lerp(defaultPosition, targetPosition, dot);
-        self.localEulerAngles = Vector3.Lerp(defaultRotation, targetRotation, dot);
+        self.localPosition = Vector3.Lerp(defaultPosition, targetPosition, progress);
+        self.localEulerAngles = Vector3.Lerp(defaultRotation, targetRotation, progress);
 
         yield return new WaitForSeconds(Time.fixedDeltaTime);
 

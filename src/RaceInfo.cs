@@ -60,16 +60,16 @@ public class RaceInfo : MonoBehaviour {
     /// Needs a trigger collider on this object; entering and leaving each fire once per Player
     /// collider.
     /// </summary>
-    private void OnTriggerEnter(Collider collision) {
-        if (collision.gameObject.CompareTag("Player")) {
+    private void OnTriggerEnter(Collider other) {
+        if (other.gameObject.CompareTag("Player")) {
             if (onRaceEnter != null) {
                 onRaceEnter(this);
             }
         }
     }
 
-    private void OnTriggerExit(Collider collision) {
-        if (collision.gameObject.CompareTag("Player")) {
+    private void OnTriggerExit(Collider other) {
+        if (other.gameObject.CompareTag("Player")) {
             if (onRaceExit != null) {
                 onRaceExit(this);
             }

@@ -21,11 +21,6 @@ public class VehicleMobileInput : MonoBehaviour {
         [Space]
         public float maxCameraRotation = 90;
 
-        /// <summary>
-        /// This field is hidden by the local of the same name in GetSteerInput.
-        /// </summary>
-        private float acceleration;
-
         public void SetCamera(Camera camera) {
             mainCamera = camera;
         }
